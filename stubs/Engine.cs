@@ -246,7 +246,7 @@ public static class Engine
 
     internal static IEnumerable<GameObject> Tree(GameObject go) => go.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(go);
 
-    // Awake the first time the object is live and active, then OnEnable or OnDisable as it turns on or off.
+    // Awake once the object is live and active; OnEnable or OnDisable as it turns on or off.
     internal static void Wake(GameObject go)
     {
         bool act = go.inScene && go.activeInHierarchy;
@@ -283,12 +283,9 @@ public static class Engine
     {
         var all = Tree(go).Where(g => g.inScene).ToList();
         all.ForEach(g => g.inScene = false);
-        foreach (var g in all)
-        {
-            Wake(g);
-            objects.Remove(g);
-            routines.RemoveAll(r => r.owner.gameObject == g);
-        }
+        all.ForEach(Wake);
+        objects.RemoveAll(all.Contains);
+        routines.RemoveAll(r => all.Contains(r.owner.gameObject));
     }
 
     // OnCollisionEnter on both sides when two colliders' boxes begin to overlap.

@@ -9,6 +9,7 @@ using static Program;
 public class GameTests
 {
     readonly StringWriter output = new();
+    int kills;
 
     public GameTests()
     {
@@ -23,19 +24,20 @@ public class GameTests
 
     static BossBehaviour Boss => All<BossBehaviour>().FirstOrDefault();
 
-    static EnemyBehaviour Near => All<EnemyBehaviour>().FirstOrDefault(e => e.transform.position.magnitude < 8);
+    static EnemyBehaviour Near => All<EnemyBehaviour>().FirstOrDefault(e => e.transform.position.magnitude is > 3 and < 8);
 
     static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
     static void Until(Func<bool> done)
     {
-        while (!done())
+        for (int frame = 0; !done(); frame++)
         {
+            Assert.True(frame < 3000);
             Run(0.02f);
         }
     }
 
-    // Checks that something shows for about the given seconds, and no longer.
+    // Shown for about that long, then no longer.
     static void Lasts(Func<bool> shown, float seconds)
     {
         Run(seconds - 0.1f);
@@ -45,8 +47,9 @@ public class GameTests
     }
 
     // Raises the spike of the first enemy that comes within its reach.
-    static void Kill()
+    void Kill()
     {
+        Assert.True(kills++ < 30);
         Until(() => Near != null);
         Press(LaneOf(Near.transform.position));
         Run(0.1f);
@@ -202,6 +205,7 @@ public class GameTests
             Assert.InRange(hp - boss.hp, 5, 9);
             Assert.Equal(boss.hp / boss.maxHp, boss.hpBar.fillAmount);
         }
+        Assert.Equal(1, Gm.score);
         Assert.Null(Boss);
         Assert.Contains("music: theme", output.ToString());
         var (body, died) = (boss.deadBody.GetComponent<BodyDead>(), Time.time);
