@@ -292,12 +292,12 @@ public static class Engine
     static void Contacts()
     {
         var cs = Object.FindObjectsOfType<Collider>();
-        var now = cs.SelectMany((a, i) => cs.Skip(i + 1).Where(a.Overlaps).Select(b => (a, b))).ToHashSet();
-        foreach (var (a, b) in now.Except(touching))
+        var pairs = cs.SelectMany((a, i) => cs.Skip(i + 1).Where(a.Overlaps).Select(b => (a, b))).ToHashSet();
+        foreach (var (a, b) in pairs.Except(touching))
         {
             Send(a.gameObject, "OnCollisionEnter", new Collision { collider = b });
             Send(b.gameObject, "OnCollisionEnter", new Collision { collider = a });
         }
-        touching = now;
+        touching = pairs;
     }
 }
