@@ -38,6 +38,7 @@ public class Object
         {
             var k = (Component)c.MemberwiseClone();
             k.gameObject = g;
+            (k as Animator)?.triggers = new();
             g.components.Add((Component)(map[c] = k));
         }
         foreach (var child in original.transform.children)

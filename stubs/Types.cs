@@ -1,4 +1,4 @@
-// Stand-in for the game engine: maths, time, input, settings and small components. No sound device,
+// Stand-in for the game engine: maths, time, input, settings and small components. No sound,
 // renderer or physics solver: sounds are printed, lines kept, and an impulse only sets a velocity.
 using System.Globalization;
 using N = System.Numerics;
