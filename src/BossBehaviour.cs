@@ -86,8 +86,7 @@ public class BossBehaviour : MonoBehaviour
             // A boss kill scores like an enemy kill: multiplier 3 becomes 4, adding 4 points.
             gm.multiplier += 1;
             gm.score += gm.multiplier;
-            float _mp = Random.Range(0.3f, 1f);
-            gm.mp += _mp;
+            gm.mp += Random.Range(0.3f, 1f);
             gm.GainMP();
             gm.PopComboAnim();
             // The next boss timer runs on the spawner, so destroying this object does not cancel

@@ -52,8 +52,7 @@ public class EnemyBehaviour : MonoBehaviour
 
         gm.multiplier += 1;
         gm.score += gm.multiplier;
-        float _mp = Random.Range(0.3f, 1f);
-        gm.mp += _mp;
+        gm.mp += Random.Range(0.3f, 1f);
         gm.GainMP();
         gm.PopComboAnim();
 
