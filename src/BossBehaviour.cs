@@ -83,7 +83,7 @@ public class BossBehaviour : MonoBehaviour
         hpBar.fillAmount = hp / maxHp;
         if (hp <= 0)
         {
-            // A boss kill scores like an enemy kill: multiplier 3 becomes 4, adding 4 points.
+            // A boss kill scores like an enemy kill.
             gm.multiplier += 1;
             gm.score += gm.multiplier;
             gm.mp += Random.Range(0.3f, 1f);
